@@ -1,0 +1,12 @@
+namespace PlanetaryResourceArchitect.Core {
+    internal enum EditorTool {
+        None,
+        Add,
+        MoveSingle,
+        MoveGroup,
+        MoveResourceType,
+        SplitGroup,
+        MergeGroups,
+        Remove
+    }
+}
