@@ -8,14 +8,10 @@ namespace BepInEx {
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class BepInPlugin : Attribute {
         public BepInPlugin(string guid, string name, string version) {
-            GUID = guid;
             Name = name;
-            Version = version;
         }
 
-        public string GUID { get; }
         public string Name { get; }
-        public string Version { get; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -61,15 +61,8 @@ namespace UnityEngine {
 
         public GUIStyle() { }
 
-        public GUIStyle(GUIStyle other) {
-            alignment = other.alignment;
-            fontSize = other.fontSize;
-            fontStyle = other.fontStyle;
-            padding = other.padding;
-            normal.textColor = other.normal.textColor;
-            wordWrap = other.wordWrap;
-            clipping = other.clipping;
-        }
+        // Nothing reads a style, so a copy starts blank.
+        public GUIStyle(GUIStyle other) { }
 
         public static GUIStyle none => new GUIStyle();
     }
@@ -92,10 +85,8 @@ namespace UnityEngine {
         public static GUISkin skin { get; } = new GUISkin();
         public static Color color { get; set; } = Color.white;
 
-        /// <summary>
-        /// The window function sees the mouse relative to the window. A press anywhere ends a drag
-        /// that an earlier press began.
-        /// </summary>
+        // The window function sees the mouse relative to the window. A press anywhere ends a drag
+        // that an earlier press began.
         public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content, GUIStyle style) {
             Event current = Event.current;
             if (current.type == EventType.Repaint) DrawnWindows.Add(clientRect);

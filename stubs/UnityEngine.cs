@@ -100,9 +100,7 @@ namespace UnityEngine {
         public static int height { get; set; } = 1080;
     }
 
-    /// <summary>
-    /// The host sets the cursor, the key and the mouse button pressed in each frame.
-    /// </summary>
+    // The host sets the cursor, the key and the mouse button pressed in each frame.
     public static class Input {
         public static Vector3 mousePosition { get; set; }
         public static KeyCode keyPressed { get; set; }
@@ -112,9 +110,7 @@ namespace UnityEngine {
         public static bool GetMouseButtonDown(int button) => button == 0 && leftButtonPressed;
     }
 
-    /// <summary>
-    /// As in Unity, a destroyed object compares equal to null.
-    /// </summary>
+    // As in Unity, a destroyed object compares equal to null.
     public class Object {
         private bool destroyed;
 
@@ -207,13 +203,64 @@ namespace UnityEngine {
         public Camera worldCamera { get; set; }
     }
 
-    public sealed class Camera : Component { }
+    // An unrotated orthographic camera looking along +z; orthographicSize is half the screen's
+    // height in world units.
+    public sealed class Camera : Component {
+        public static Camera main { get; set; }
+        public float orthographicSize { get; set; }
+
+        public Ray ScreenPointToRay(Vector3 position) {
+            float scale = orthographicSize / (Screen.height * 0.5f);
+            Vector3 offset = new Vector3(position.x - Screen.width * 0.5f, position.y - Screen.height * 0.5f, 0f) * scale;
+            return new Ray(transform.position + offset, new Vector3(0f, 0f, 1f));
+        }
+    }
+
+    public struct Ray {
+        public Vector3 origin;
+        public Vector3 direction;
+
+        public Ray(Vector3 origin, Vector3 direction) {
+            this.origin = origin;
+            this.direction = direction.normalized;
+        }
+    }
+
+    public struct RaycastHit {
+        public Vector3 point;
+    }
+
+    public sealed class SphereCollider : Component {
+        public float radius { get; set; }
+    }
+
+    public static class Physics {
+        // Finds the nearest sphere collider on the mask's layers that the ray enters within the
+        // distance.
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) {
+            hitInfo = default(RaycastHit);
+            bool hit = false;
+            foreach (GameObject gameObject in GameObject.live) {
+                SphereCollider sphere = gameObject.GetComponent<SphereCollider>();
+                if (sphere == null || (layerMask & (1 << gameObject.layer)) == 0 || !gameObject.activeInHierarchy) continue;
+                Vector3 toCentre = gameObject.transform.position - ray.origin;
+                float along = Vector3.Dot(toCentre, ray.direction);
+                float missSquared = toCentre.sqrMagnitude - along * along;
+                float radiusSquared = sphere.radius * sphere.radius;
+                if (missSquared > radiusSquared) continue;
+                float distance = along - Mathf.Sqrt(radiusSquared - missSquared);
+                if (distance < 0f || distance > maxDistance) continue;
+                maxDistance = distance;
+                hitInfo.point = ray.origin + ray.direction * distance;
+                hit = true;
+            }
+            return hit;
+        }
+    }
 
     public static class RectTransformUtility {
-        /// <summary>
-        /// Only the overlay canvas is modelled: it covers the screen, so its local origin is the
-        /// screen centre.
-        /// </summary>
+        // Only the overlay canvas is modelled: it covers the screen, so its local origin is the
+        // screen centre.
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint) {
             localPoint = screenPoint - new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
             return true;

@@ -7,9 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace PlanetaryResourceArchitect.Tests {
-    /// <summary>
-    /// Each test gets the plug-in loaded into a new game host. The window opens at (620, 240).
-    /// </summary>
+    // Each test gets the plug-in loaded into a new game host. The window opens at (620, 240).
     public abstract class PluginSession : IDisposable {
         protected const string OpenOrClose = "key F7";
         protected const string MoveSingleButton = "click 700 372";
@@ -23,9 +21,7 @@ namespace PlanetaryResourceArchitect.Tests {
 
         private protected Plugin Plugin => (Plugin)host.Plugins[0];
 
-        /// <summary>
-        /// Runs the commands and returns what the last one printed.
-        /// </summary>
+        // Runs the commands and returns what the last one printed.
         protected string Run(params string[] commands) {
             string shown = "";
             foreach (string command in commands) {
