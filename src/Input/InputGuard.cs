@@ -30,12 +30,12 @@ namespace PlanetaryResourceArchitect.Input {
 
         internal void Install() {
             harmony = new Harmony("com.quavavex.planetaryresourcearchitect.inputguard");
-            MethodInfo patched = AccessTools.Method(typeof(VFInput), "UpdateGameStates");
+            MethodInfo original = AccessTools.Method(typeof(VFInput), "UpdateGameStates");
             // If the method is not found, no patch is applied and only the canvas blocker takes
             // effect.
-            if (patched != null) {
+            if (original != null) {
                 harmony.Patch(
-                    patched,
+                    original,
                     postfix: new HarmonyMethod(typeof(InputGuard), nameof(VFInputPostfix)));
             }
             EnsureBlocker();
@@ -71,12 +71,12 @@ namespace PlanetaryResourceArchitect.Input {
             Camera screenCamera = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
             // This flips GUI y back to screen y. For example, a window at y 100 with height 600 on
             // a 1080 screen gives 980 and 380, so the center is at 680.
-            Vector2 guiTopLeft = new Vector2(windowRect.x, Screen.height - windowRect.y);
-            Vector2 guiBottomRight = new Vector2(windowRect.xMax, Screen.height - windowRect.yMax);
-            Vector2 guiCenter = (guiTopLeft + guiBottomRight) * 0.5f;
+            Vector2 screenTopLeft = new Vector2(windowRect.x, Screen.height - windowRect.y);
+            Vector2 screenBottomRight = new Vector2(windowRect.xMax, Screen.height - windowRect.yMax);
+            Vector2 screenCenter = (screenTopLeft + screenBottomRight) * 0.5f;
 
             if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(
-                canvas.transform as RectTransform, guiCenter, screenCamera, out Vector2 localPoint)) {
+                canvas.transform as RectTransform, screenCenter, screenCamera, out Vector2 localPoint)) {
                 return;
             }
 
