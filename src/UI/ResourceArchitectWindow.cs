@@ -197,8 +197,7 @@ namespace PlanetaryResourceArchitect.UI {
             float split = GUI.HorizontalSlider(new Rect(x, y + 151f, 142f, 20f), editor.SplitCount, 1f, 72f);
             // The slider returns a float. It is rounded to a whole count, so 7.6 becomes 8, and
             // kept within 1 to 72.
-            int splitCount = Mathf.RoundToInt(split);
-            editor.SplitCount = Mathf.Clamp(splitCount, 1, 72);
+            editor.SplitCount = Mathf.Clamp(Mathf.RoundToInt(split), 1, 72);
             GUI.Label(new Rect(x + 148f, y + 143f, 40f, 28f), editor.SplitCount.ToString(), smallStyle);
         }
 
